@@ -14,6 +14,8 @@ public class CorePads : Core {
 		switch(GetFunc(obj))
 		{
 		case "pad":
+			// NGUI sends OnPress on release too; the sample plays only on the press.
+			if (ispressed)
 			obj.GetComponent<AudioSource>().PlayOneShot(obj.GetComponent<AudioSource>().clip);
 			break;
 		}
