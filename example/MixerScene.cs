@@ -27,6 +27,9 @@ public class MixerScene
         PadsLeft = Pads("Left", 11, DeckLeft.gameObject);
         PadsRight = Pads("Right", 12, DeckRight.gameObject);
 
+        // Made before the fader, which finds them by name at Awake.
+        foreach (string name in new[] { "VolumeLeft", "VolumeRight", "MasterVolume" })
+            Make(name).AddComponent<UISlider>().value = 1;
         GameObject fader = Make("CrossFader");
         fader.AddComponent<UISlider>().value = 0.5f;
         CrossFader = fader.AddComponent<Core_CrossFader>();
@@ -34,8 +37,6 @@ public class MixerScene
         CrossFader.PlayerLeft = DeckLeft.gameObject;
         CrossFader.PlayerRight = DeckRight.gameObject;
         CrossFader.Fader = Make("Fader", fader);
-        foreach (string name in new[] { "VolumeLeft", "VolumeRight", "MasterVolume" })
-            Make(name).AddComponent<UISlider>().value = 1;
 
         Window = Make("Window");
         Window.AddComponent<UIPanel>().depth = -1;
@@ -194,6 +195,9 @@ public class MixerScene
         GameObject target = Find(name);
         if (target == null)
             return Say("no object named " + name);
+        // A disabled collider takes no touches, as in Unity.
+        if (target.GetComponent<BoxCollider>() != null && !target.GetComponent<BoxCollider>().enabled)
+            return Say(name + " takes no input now");
         target.SendMessage(message, value);
         PlayerLoop.RunFrame();
         return true;
