@@ -226,6 +226,15 @@ public abstract class Core : MonoBehaviour
     {
         disable();
     }
+    /// <summary>
+    /// Subscribes again when the panel is activated again; Awake has already subscribed on the first
+    /// activation, so those handlers are removed first.
+    /// </summary>
+    public void OnEnable()
+    {
+        disable();
+        enable();
+    }
 
     private void _ReciveMessage_event(string func, int from, int to)
     {

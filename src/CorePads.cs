@@ -80,9 +80,8 @@ public class CorePads : Core {
     void Start () {
         var a = Resources.Load("titles") as TextAsset;
         Debug.Log(a);
-        // Splitting on both \r and \n leaves an empty entry between the two characters of each
-        // CRLF, which moves the title indexes when the file uses CRLF endings.
-        titles = a.text.Split("\r\n".ToCharArray());
+        // CRLF is made one \n first, so a file saved with CRLF endings gives no empty entries.
+        titles = a.text.Replace("\r\n", "\n").Split("\r\n".ToCharArray());
         LoadPreset();
         PlayerPrefs.SetInt(number == 11 ? "fleftpreset" : "frightpreset", CurretnPreset);
 	}

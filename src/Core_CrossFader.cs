@@ -74,18 +74,17 @@ public class Core_CrossFader : Core
     new void Awake()
     {
 		base.Awake ();
-		// onChange can fire before Start has found the level sliders, and OnValueChange would then
-		// hit null vleft.
+		// The level sliders are found before onChange is bound, since it can fire before Start.
+		// Looks the sliders up by scene object name, so renaming those objects breaks the fader.
+		vleft = GameObject.Find("VolumeLeft").GetComponent<UISlider>();
+		vright = GameObject.Find("VolumeRight").GetComponent<UISlider>();
+		vmaster = GameObject.Find("MasterVolume").GetComponent<UISlider>();
 		EventDelegate.Add(GetComponent<UISlider>().onChange,OnValueChange);
 		if(Fader!=null)
 		Associate(Fader, "fader");
     }
     // Use this for initialization
     void Start () {
-		// Looks the sliders up by scene object name, so renaming those objects breaks the fader.
-		vleft = GameObject.Find("VolumeLeft").GetComponent<UISlider>();
-		vright = GameObject.Find("VolumeRight").GetComponent<UISlider>();
-		vmaster = GameObject.Find("MasterVolume").GetComponent<UISlider>();
     }
 
     void OnDoubleClick()

@@ -93,7 +93,7 @@ case "Close":CloseWin();SetEscapeMessege(string.Empty);break;
         private void OpenFile(GameObject _obj)
         {
             // The collider is disabled so the same row cannot start a second load; it is
-            // re-enabled only on a successful load.
+            // re-enabled when the load ends.
             _obj.GetComponent<BoxCollider>().enabled = false;
               Debug.Log("open FIle");  
         StartCoroutine(DoLoadAudioFile(0.2f,_obj.transform.FindChild("path").GetComponent<UILabel>().text,_obj));
@@ -191,6 +191,8 @@ case "Close":CloseWin();SetEscapeMessege(string.Empty);break;
             }
         catch (System.UnauthorizedAccessException)
             {
+               // A root gives back the same path, and there is no level above it to list.
+               if (UpFolder(scr_path) != scr_path)
                DirLoad(UpFolder(scr_path));
             }
 
@@ -259,10 +261,10 @@ case "Close":CloseWin();SetEscapeMessege(string.Empty);break;
         private string GetPostfixByPath(string path)
         {
             string postfix = string.Empty;
-            // Takes the last three characters, so "song.mp3" gives "mp3"; the comparison is
-            // case-sensitive, and a path shorter than three characters throws.
+            // Takes the last three characters in lower case, so "song.MP3" gives "mp3"; a path
+            // shorter than three characters throws.
             for (int i = path.Length - 3; i < path.Length; i++) postfix += path[i];
-            return postfix;
+            return postfix.ToLower();
         }
         private System.Collections.IEnumerator DoLoadAudioFile(float waitTime, string path,GameObject _this)
         {
@@ -284,6 +286,7 @@ case "Close":CloseWin();SetEscapeMessege(string.Empty);break;
             if (www.error != null)
             { 
                 Debug.Log(www.error);
+                www.Dispose();
                 www = new WWW("file://" + path);
                 yield return www;
                 if (www.error != null)
@@ -291,11 +294,14 @@ case "Close":CloseWin();SetEscapeMessege(string.Empty);break;
                     //если ошибка то подставляем до свиданья мы сохраним только
                     //загрузку пк и андроида
                     Debug.Log(www.error);
+                    www.Dispose();
                    www = new WWW("file:///" + path);
                     yield return www;
                     if (www.error != null)
                     {
                         Debug.Log(www.error);
+                        www.Dispose();
+                        _this.GetComponent<BoxCollider>().enabled = true;
                     }
                 }
             }
@@ -328,6 +334,7 @@ case "Close":CloseWin();SetEscapeMessege(string.Empty);break;
                 else if (Player.GetComponent<WaveRenderer3>()!=null) { Player.GetComponent<WaveRenderer3>().InitMain(); Player.GetComponent<WaveRenderer3>().InitForProgress(); }
                     
                     CloseWin();
+                    www.Dispose();
                     www = null;
                     // Releases the previous clip once nothing references it.
                     Resources.UnloadUnusedAssets();

@@ -17,11 +17,10 @@ public class Core_KeyEscape : Core {
     {
         Event e = Event.current;
         // Escape is ignored for half a second after it fires, so one press cannot close a dialog
-        // and then quit.
+        // and then quit; OnGUI runs several times a frame, so the wait is kept by Time.time.
         if (isNeedDelay)
         {
-            ToNextTime += Time.deltaTime;
-            if (ToNextTime > 0.5f) { isNeedDelay = false; isToNext = true; }
+            if (Time.time > ToNextTime) { isNeedDelay = false; isToNext = true; }
         }
         if ((e.isKey && e.keyCode == KeyCode.Escape)&&isToNext) { 
             switch(ForKeyEscape.CurrentMessege)
@@ -31,7 +30,7 @@ public class Core_KeyEscape : Core {
                 default:_SendMessege(ForKeyEscape.CurrentMessege, number, ForKeyEscape.toCore);break;
             }           
 	    isNeedDelay = true;
-	    ToNextTime = 0;
+	    ToNextTime = Time.time + 0.5f;
             isToNext = false;
         }
     }

@@ -48,6 +48,23 @@ public class DeckTests
     }
 
     [Fact]
+    public void TitlesSavedWithCrlfKeepTheirPads()
+    {
+        string file = Path.Combine(AppContext.BaseDirectory, "Resources", "titles.txt");
+        string titles = File.ReadAllText(file);
+        File.WriteAllText(file, titles.Replace("\n", "\r\n"));
+        try
+        {
+            MixerScene crlf = new MixerScene();
+            Assert.Equal(Enumerable.Range(1, 5).Select(i => "Preset 1 pad " + i), crlf.PadsLeft.Pads.Select(p => p.transform.GetChild(0).GetChild(0).GetComponent<UILabel>().text));
+        }
+        finally
+        {
+            File.WriteAllText(file, titles);
+        }
+    }
+
+    [Fact]
     public void PresetEighteenWrapsToOne()
     {
         scene.PadsRight.CurretnPreset = 18;

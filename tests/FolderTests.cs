@@ -91,6 +91,9 @@ public class FolderTests : IDisposable
         Assert.Equal(string.Empty, ForKeyEscape.CurrentMessege);
         scene.Command("escape");
         Assert.True(PlayerLoop.running);
+        scene.Command("wait 0.3");
+        scene.Command("escape");
+        Assert.True(PlayerLoop.running);
         scene.Command("wait 1");
         scene.Command("escape");
         Assert.False(PlayerLoop.running);

@@ -23,6 +23,11 @@ public class PanelTests
         scene.DeckLeft.disable();
         scene.Command("click PowerLeft");
         Assert.False(scene.DeckLeft.isPlaying);
+
+        scene.DeckLeft.gameObject.SetActive(false);
+        scene.DeckLeft.gameObject.SetActive(true);
+        scene.Command("click PowerLeft");
+        Assert.True(scene.DeckLeft.isPlaying);
     }
 
     [Fact]
