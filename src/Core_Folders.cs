@@ -192,8 +192,8 @@ case "Close":CloseWin();SetEscapeMessege(string.Empty);break;
         catch (System.UnauthorizedAccessException)
             {
                // A root gives back the same path, and there is no level above it to list.
-               if (UpFolder(scr_path) != scr_path)
-               DirLoad(UpFolder(scr_path));
+               if (path != scr_path)
+               DirLoad(path);
             }
 
         }

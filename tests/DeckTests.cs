@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -11,6 +12,10 @@ public class DeckTests
     private AudioSource Audio(Component deck)
     {
         return deck.GetComponent<AudioSource>();
+    }
+    private static IEnumerable<string> Titles(CorePads bank)
+    {
+        return bank.Pads.Select(p => p.transform.GetChild(0).GetChild(0).GetComponent<UILabel>().text);
     }
 
     [Fact]
@@ -36,7 +41,7 @@ public class DeckTests
         scene.Command("click PadsLeft");
 
         Assert.Equal(new[] { "snd/2/1", "snd/2/2", "snd/2/3", "snd/2/4", "snd/2/5" }, scene.PadsLeft.Pads.Select(p => p.GetComponent<AudioSource>().clip.name));
-        Assert.Equal(Enumerable.Range(1, 5).Select(i => "Preset 2 pad " + i), scene.PadsLeft.Pads.Select(p => p.transform.GetChild(0).GetChild(0).GetComponent<UILabel>().text));
+        Assert.Equal(Enumerable.Range(1, 5).Select(i => "Preset 2 pad " + i), Titles(scene.PadsLeft));
         AudioSource deck = Audio(scene.DeckLeft);
         Assert.Equal("snd/tracks/2", deck.clip.name);
         Assert.Equal(0, deck.time);
@@ -56,7 +61,7 @@ public class DeckTests
         try
         {
             MixerScene crlf = new MixerScene();
-            Assert.Equal(Enumerable.Range(1, 5).Select(i => "Preset 1 pad " + i), crlf.PadsLeft.Pads.Select(p => p.transform.GetChild(0).GetChild(0).GetComponent<UILabel>().text));
+            Assert.Equal(Enumerable.Range(1, 5).Select(i => "Preset 1 pad " + i), Titles(crlf.PadsLeft));
         }
         finally
         {
