@@ -4,7 +4,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 
-// Jobs 1 to 7: pads, presets, the decks and the cross-fader.
+// Pads, presets, the decks and the cross-fader.
 public class DeckTests
 {
     private readonly MixerScene scene = new MixerScene();

@@ -3,7 +3,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 
-// Jobs 8 and 9: the file browser and Escape.
+// The file browser and Escape.
 public class FolderTests : IDisposable
 {
     private readonly MixerScene scene;

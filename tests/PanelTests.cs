@@ -3,7 +3,7 @@ using UnityEngine;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Job 10 (the panel base that every Core shares) and job 11 (HandelPanel).
+// The panel base that every Core shares, and HandelPanel.
 public class PanelTests
 {
     [Fact]
