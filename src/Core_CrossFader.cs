@@ -29,18 +29,18 @@ public class Core_CrossFader : Core
     }
 
 	void OnValueChange()
-	{	float var;
+	{	float volume;
 		if(GetComponent<UISlider>().value == 0.5)
 		{
             swop.multiLeft = 1;
             swop.multiRight = 1;
-            var = (1 * swop.volumeLeft * 1 * vleft.value * vmaster.value);
-            PlayerLeft.GetComponent<AudioSource>().volume = var;
+            volume = swop.volumeLeft * swop.multiLeft * vleft.value * vmaster.value;
+            PlayerLeft.GetComponent<AudioSource>().volume = volume;
             // Mvolume is kept in sync so the deck returns to this level after scrubbing.
-            PlayerLeft.GetComponent<CorePitch>().Mvolume = var;
-            var = (1 * swop.volumeRight * 1 * vright.value * vmaster.value);
-            PlayerRight.GetComponent<AudioSource>().volume = var;
-            PlayerRight.GetComponent<CorePitch>().Mvolume = var;
+            PlayerLeft.GetComponent<CorePitch>().Mvolume = volume;
+            volume = swop.volumeRight * swop.multiRight * vright.value * vmaster.value;
+            PlayerRight.GetComponent<AudioSource>().volume = volume;
+            PlayerRight.GetComponent<CorePitch>().Mvolume = volume;
          
 		}
 		if (GetComponent<UISlider>().value < 0.5)
@@ -49,12 +49,12 @@ public class Core_CrossFader : Core
             // For value v under 0.5, right gain is log2(2v+1): 0 gives 0, 0.25 gives about 0.58,
             // and 0.5 gives 1.
             swop.multiRight = Mathf.Log((GetComponent<UISlider>().value * 2) + 1, 2);
-            var = (1 * swop.volumeLeft * 1 * vleft.value * vmaster.value);
-            PlayerLeft.GetComponent<AudioSource>().volume = var;
-            PlayerLeft.GetComponent<CorePitch>().Mvolume = var;
-            var = (1 * swop.volumeRight * swop.multiRight * vright.value * vmaster.value);
-            PlayerRight.GetComponent<AudioSource>().volume = var;
-            PlayerRight.GetComponent<CorePitch>().Mvolume = var;
+            volume = swop.volumeLeft * swop.multiLeft * vleft.value * vmaster.value;
+            PlayerLeft.GetComponent<AudioSource>().volume = volume;
+            PlayerLeft.GetComponent<CorePitch>().Mvolume = volume;
+            volume = swop.volumeRight * swop.multiRight * vright.value * vmaster.value;
+            PlayerRight.GetComponent<AudioSource>().volume = volume;
+            PlayerRight.GetComponent<CorePitch>().Mvolume = volume;
             
 		}
 		if (GetComponent<UISlider>().value > 0.5)
@@ -63,12 +63,12 @@ public class Core_CrossFader : Core
             // mirroring the left side.
             swop.multiLeft = Mathf.Log(((1 - GetComponent<UISlider>().value - 0.5f) + 1) * 2, 2);
             swop.multiRight = 1;
-            var = (1 * swop.volumeLeft * swop.multiLeft * vleft.value * vmaster.value);
-            PlayerLeft.GetComponent<AudioSource>().volume = var;
-            PlayerLeft.GetComponent<CorePitch>().Mvolume = var;
-            var = (1 * swop.volumeRight * 1 * vright.value * vmaster.value);
-            PlayerRight.GetComponent<AudioSource>().volume = var;
-            PlayerRight.GetComponent<CorePitch>().Mvolume =var;
+            volume = swop.volumeLeft * swop.multiLeft * vleft.value * vmaster.value;
+            PlayerLeft.GetComponent<AudioSource>().volume = volume;
+            PlayerLeft.GetComponent<CorePitch>().Mvolume = volume;
+            volume = swop.volumeRight * swop.multiRight * vright.value * vmaster.value;
+            PlayerRight.GetComponent<AudioSource>().volume = volume;
+            PlayerRight.GetComponent<CorePitch>().Mvolume =volume;
 		}
 	}
     new void Awake()
