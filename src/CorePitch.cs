@@ -25,7 +25,7 @@ public class CorePitch : Core {
 	private string play_off;
 	private string pause_on;
 	private string pause_off;
-	private bool temp;
+	private bool savedPlaying;
 	[HideInInspector]public bool isPlaying;
 	public override void _OnPress(GameObject obj, bool ispressed)
 	{
@@ -182,7 +182,7 @@ public class CorePitch : Core {
 		pause_off="Pause";
     }
 	void Start () {
-		temp = false;
+		savedPlaying = false;
 		// Panel 20 writes the left play flag and any other number writes the right one.
 		PlayerPrefs.SetInt(number == 20 ? "fleftplay" : "frightplay", 0);
 		FullScreenBannerController.AddPauseAction(
@@ -208,9 +208,9 @@ public class CorePitch : Core {
 	}
 	void Update () {
 		// Writes to PlayerPrefs only when the play state changes, not every frame.
-		if (temp!=isPlaying)
+		if (savedPlaying!=isPlaying)
 		{
-			temp = isPlaying;
+			savedPlaying = isPlaying;
 
 
 
