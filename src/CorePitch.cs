@@ -171,7 +171,7 @@ public class CorePitch : Core {
 			EventDelegate.Add(diod.onChange,()=>{
 				Progress.value = diod.value;	
 			});
-			EventDelegate.Add(Progress.GetComponent<UISlider>().onChange,()=>{
+			EventDelegate.Add(Progress.onChange,()=>{
 				GetComponent<AudioSource>().time = GetComponent<AudioSource>().clip.length*Progress.value;
 			});
 		}

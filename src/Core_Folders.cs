@@ -277,8 +277,7 @@ case "Close":CloseWin();SetEscapeMessege(string.Empty);break;
         {
             Debug.Log("LOAD!!!!");
             AudioClip new_clip = null;
-            string type = string.Empty;
-            type = GetPostfixByPath(path);
+            string type = GetPostfixByPath(path);
             WWW www = new WWW("file: //" + path);
 
             yield return www;
