@@ -116,18 +116,18 @@ case "Close":CloseWin();SetEscapeMessege(string.Empty);break;
             var path = UpFolder(scr_path);
             if (path != scr_path)
             {
-                var _id = Instantiate(Prefab) as GameObject;
-                _id.gameObject.transform.parent = Grid.transform;
-                _id.transform.localScale = new Vector3(1, 1, 1);
-                _id.GetComponent<UIWidget>().width = (int)ScrollView.GetComponent<UIPanel>().width;
-                child = _id.transform.FindChild("Label");
+                var backItem = Instantiate(Prefab) as GameObject;
+                backItem.gameObject.transform.parent = Grid.transform;
+                backItem.transform.localScale = new Vector3(1, 1, 1);
+                backItem.GetComponent<UIWidget>().width = (int)ScrollView.GetComponent<UIPanel>().width;
+                child = backItem.transform.FindChild("Label");
                 child.GetComponent<UILabel>().text ="<<";
-                child = _id.transform.FindChild("path");
+                child = backItem.transform.FindChild("path");
                 child.GetComponent<UILabel>().text = path;
-                child = _id.transform.FindChild("icon");
+                child = backItem.transform.FindChild("icon");
                 child.GetComponent<UISprite>().spriteName = string.Empty;
-                _id.GetComponent<UIDragScrollView>().scrollView = ScrollView.GetComponent<UIScrollView>();
-                Associate(_id, "back");
+                backItem.GetComponent<UIDragScrollView>().scrollView = ScrollView.GetComponent<UIScrollView>();
+                Associate(backItem, "back");
             }
            try
             {
@@ -136,18 +136,18 @@ case "Close":CloseWin();SetEscapeMessege(string.Empty);break;
             {
                 for (var i = 0; i < dirs.Length; i++)
                 {
-                    var _idf = Instantiate(Prefab) as GameObject;
-                    _idf.gameObject.transform.parent = Grid.transform;
-                    _idf.transform.localScale = new Vector3(1, 1, 1);
-                    _idf.GetComponent<UIWidget>().width = (int)ScrollView.GetComponent<UIPanel>().width;
-                    child = _idf.transform.FindChild("Label");
+                    var item = Instantiate(Prefab) as GameObject;
+                    item.gameObject.transform.parent = Grid.transform;
+                    item.transform.localScale = new Vector3(1, 1, 1);
+                    item.GetComponent<UIWidget>().width = (int)ScrollView.GetComponent<UIPanel>().width;
+                    child = item.transform.FindChild("Label");
                     child.GetComponent<UILabel>().text =  FolderName(dirs[i]);
-                    child = _idf.transform.FindChild("path");
+                    child = item.transform.FindChild("path");
                     child.GetComponent<UILabel>().text = dirs[i];
-                    child = _idf.transform.FindChild("icon");
+                    child = item.transform.FindChild("icon");
                     child.GetComponent<UISprite>().spriteName = iconFolder;
-                    _idf.GetComponent<UIDragScrollView>().scrollView = ScrollView.GetComponent<UIScrollView>();
-                    Associate(_idf, "folder");
+                    item.GetComponent<UIDragScrollView>().scrollView = ScrollView.GetComponent<UIScrollView>();
+                    Associate(item, "folder");
                 }
             }
 
@@ -167,18 +167,18 @@ case "Close":CloseWin();SetEscapeMessege(string.Empty);break;
                         {
                             if (!noOpen)
                             {
-                                var _idf = Instantiate(Prefab) as GameObject;
-                                _idf.gameObject.transform.parent = Grid.transform;
-                                _idf.transform.localScale = new Vector3(1, 1, 1);
-                                _idf.GetComponent<UIWidget>().width = (int)ScrollView.GetComponent<UIPanel>().width;
-                                child = _idf.transform.FindChild("Label");
+                                var item = Instantiate(Prefab) as GameObject;
+                                item.gameObject.transform.parent = Grid.transform;
+                                item.transform.localScale = new Vector3(1, 1, 1);
+                                item.GetComponent<UIWidget>().width = (int)ScrollView.GetComponent<UIPanel>().width;
+                                child = item.transform.FindChild("Label");
                                 child.GetComponent<UILabel>().text = FolderName(files[i], false);
-                                child = _idf.transform.FindChild("path");
+                                child = item.transform.FindChild("path");
                                 child.GetComponent<UILabel>().text = files[i];
-                                child = _idf.transform.FindChild("icon");
+                                child = item.transform.FindChild("icon");
                                 child.GetComponent<UISprite>().spriteName = string.Empty;
-                                _idf.GetComponent<UIDragScrollView>().scrollView = ScrollView.GetComponent<UIScrollView>();
-                                Associate(_idf, "file");
+                                item.GetComponent<UIDragScrollView>().scrollView = ScrollView.GetComponent<UIScrollView>();
+                                Associate(item, "file");
 
                             }
                         }
@@ -266,14 +266,14 @@ case "Close":CloseWin();SetEscapeMessege(string.Empty);break;
             for (int i = path.Length - 3; i < path.Length; i++) postfix += path[i];
             return postfix.ToLower();
         }
-        private System.Collections.IEnumerator DoLoadAudioFile(float waitTime, string path,GameObject _this)
+        private System.Collections.IEnumerator DoLoadAudioFile(float waitTime, string path,GameObject item)
         {
 
             Debug.Log("DoLoad");
             yield return new WaitForSeconds(waitTime);
-            StartCoroutine(LoadAudioFile(path,_this));
+            StartCoroutine(LoadAudioFile(path,item));
         }
-        private System.Collections.IEnumerator LoadAudioFile(string path,GameObject _this)
+        private System.Collections.IEnumerator LoadAudioFile(string path,GameObject item)
         {
             Debug.Log("LOAD!!!!");
             AudioClip new_clip = null;
@@ -300,7 +300,7 @@ case "Close":CloseWin();SetEscapeMessege(string.Empty);break;
                     {
                         Debug.Log(www.error);
                         www.Dispose();
-                        _this.GetComponent<BoxCollider>().enabled = true;
+                        item.GetComponent<BoxCollider>().enabled = true;
                     }
                 }
             }
@@ -313,13 +313,13 @@ case "Close":CloseWin();SetEscapeMessege(string.Empty);break;
                 // row collider stays disabled.
                 if (www.progress == 1)
                 {
-                    _this.GetComponent<BoxCollider>().enabled = true;
+                    item.GetComponent<BoxCollider>().enabled = true;
                     Debug.Log("load is complite platform =" + Application.platform);
                     
                     // The last four characters (".mp3" or ".wav") are cut before taking the file
                     // name, so "a/b/song.mp3" names the clip "song".
-                    new_clip.name = FolderName(_this.transform.FindChild("path").GetComponent<UILabel>().
-                        text.Substring(0, _this.transform.FindChild("path").GetComponent<UILabel>().
+                    new_clip.name = FolderName(item.transform.FindChild("path").GetComponent<UILabel>().
+                        text.Substring(0, item.transform.FindChild("path").GetComponent<UILabel>().
                         text.Length - 4), false);
 
                     // The player is stopped before the clip is swapped and rewound to zero, so
