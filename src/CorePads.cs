@@ -78,10 +78,10 @@ public class CorePads : Core {
     }
     // Use this for initialization
     void Start () {
-        var a = Resources.Load("titles") as TextAsset;
-        Debug.Log(a);
+        var titlesAsset = Resources.Load("titles") as TextAsset;
+        Debug.Log(titlesAsset);
         // CRLF is made one \n first, so a file saved with CRLF endings gives no empty entries.
-        titles = a.text.Replace("\r\n", "\n").Split("\r\n".ToCharArray());
+        titles = titlesAsset.text.Replace("\r\n", "\n").Split("\r\n".ToCharArray());
         LoadPreset();
         PlayerPrefs.SetInt(number == 11 ? "fleftpreset" : "frightpreset", CurretnPreset);
 	}
